@@ -14,8 +14,7 @@ namespace PostInstall
         private const uint OPEN_EXISTING = 3;
         private static readonly IntPtr INVALID_HANDLE_VALUE = new IntPtr(-1);
 
-        // "kernel32" and not "kernel32.dll": Mono maps the latter to its own few functions.
-
+        // "kernel32" and not "kernel32.dll", which Mono's own config sends to the runtime itself.
         [DllImport("kernel32", CharSet = CharSet.Auto, SetLastError = true)]
         static extern IntPtr CreateFile(string lpFileName, uint dwDesiredAccess, uint dwShareMode, IntPtr lpSecurityAttributes, uint dwCreationDisposition, uint dwFlagsAndAttributes, IntPtr hTemplateFile);
 

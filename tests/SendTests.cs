@@ -9,11 +9,6 @@ namespace PostInstall.Tests
 {
     public class SendTests
     {
-        private static string Text(string key)
-        {
-            return AppLocalization.Globals.GetString(key);
-        }
-
         [Fact]
         public void StartOpensThePageWithItsTexts()
         {

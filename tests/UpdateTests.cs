@@ -12,11 +12,6 @@ namespace PostInstall.Tests
     /// </summary>
     public class UpdateTests
     {
-        private static string Text(string key)
-        {
-            return AppLocalization.Globals.GetString(key);
-        }
-
         private static List<string> Switch(ChangeLanguage page, string machine, string devicesAfterRestart)
         {
             return CloseForms(() =>

@@ -35,6 +35,11 @@ namespace PostInstall.Tests
             Globals.PrinterPnPID = pnpID;
         }
 
+        public static string Text(string key)
+        {
+            return AppLocalization.Globals.GetString(key);
+        }
+
         public static object Call(object target, string method, params object[] args)
         {
             Type type = target as Type ?? target.GetType();
