@@ -97,7 +97,7 @@ namespace System.Management
 
         internal static IEnumerable<string[]> ReadPrinters()
         {
-            return File.ReadAllLines(PrintersFile).Where(line => line != "").Select(line => line.Split('\t')).ToList();
+            return File.ReadAllLines(PrintersFile).Where(line => line != "").Select(line => line.Split('\t'));
         }
     }
 }
