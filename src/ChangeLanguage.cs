@@ -187,6 +187,12 @@ namespace PostInstall
             }
             catch (Exception exp)
             {
+                // A failed send skips the Close above, so the port is closed here.
+                usbPort.Close();
+                if (parallelPort != null)
+                {
+                    parallelPort.Close();
+                }
                 CustomMessageBox1.ShowBox(AppLocalization.Globals.GetString("General_String_Error") + ": " + exp.Message, AppLocalization.Globals.GetString("General_String_Error"),
                     AppLocalization.Globals.GetString("Dialog_Button_OK"));
                 return false;
@@ -205,7 +211,8 @@ namespace PostInstall
                 // Only USBPRINT devices that are present now are listed. A printer still
                 // restarting and not yet re-enumerated is not included.
                 IntPtr hDeviceInfoSetPorts = SetupDiGetClassDevs(IntPtr.Zero, "USBPRINT", IntPtr.Zero, DIGCF_ALLCLASSES | DIGCF_PRESENT);
-                if (hDeviceInfoSetPorts == IntPtr.Zero)
+                // On failure it returns INVALID_HANDLE_VALUE.
+                if (hDeviceInfoSetPorts == new IntPtr(-1))
                 {
                     throw new Exception(AppLocalization.Globals.GetString("MsgBox_Message_FailedGetDeviceInfo"));
                 }
@@ -357,8 +364,7 @@ namespace PostInstall
                             Thread.Sleep(5000);
                             bool isFound = false;
                             // After the 5 s wait, the loop polls WMI at most five times, one
-                            // second apart. That is about 10 s in all. The removal below runs
-                            // whether or not the new printer was found.
+                            // second apart. That is about 10 s in all.
                             for (int i = 0; i < 5; i++)
                             {
                                 ManagementObjectSearcher moSearcher3 = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_Printer");
@@ -380,6 +386,10 @@ namespace PostInstall
                                 }
                                 Thread.Sleep(1000);
                             }
+                            if (!isFound)
+                            {
+                                throw new Exception("The printer " + newPrinter + " was not installed on " + tempPort);
+                            }
 
                             // The original printer is removed only after the temp printer has been
                             // installed. Its name must be free before the temp printer can be
@@ -393,6 +403,7 @@ namespace PostInstall
                             processStartInfo2.Arguments = args2;
                             printerManagement2.StartInfo = processStartInfo2;
                             printerManagement2.Start();
+                            printerManagement2.WaitForExit();
 
                             Thread.Sleep(3000);
                             // The name is placed in a single-quoted WQL string, so backslashes and
@@ -407,7 +418,10 @@ namespace PostInstall
                             {
                                 foreach (ManagementObject objMO in objMOC)
                                 {
-                                    objMO.InvokeMethod("RenamePrinter", new Object[] { Globals.PrinterName });
+                                    if (Convert.ToUInt32(objMO.InvokeMethod("RenamePrinter", new Object[] { Globals.PrinterName })) != 0)
+                                    {
+                                        throw new Exception("Can not rename printer " + objMO["DeviceID"] + " to " + Globals.PrinterName);
+                                    }
                                 }
                             }
 
@@ -436,6 +450,7 @@ namespace PostInstall
                                 processStartInfo2.Arguments = args2;
                                 printerManagement2.StartInfo = processStartInfo2;
                                 printerManagement2.Start();
+                                printerManagement2.WaitForExit();
                                 Thread.Sleep(3000);
                                 ManagementObjectSearcher objMOS = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_Printer WHERE Name = '" + copyList[0].ToString().Replace("\\", "\\\\").Replace("'", "\\'") + "'");
 
@@ -445,7 +460,10 @@ namespace PostInstall
                                 {
                                     foreach (ManagementObject objMO in objMOC)
                                     {
-                                        objMO.InvokeMethod("RenamePrinter", new Object[] { Globals.PrinterName });
+                                        if (Convert.ToUInt32(objMO.InvokeMethod("RenamePrinter", new Object[] { Globals.PrinterName })) != 0)
+                                        {
+                                            throw new Exception("Can not rename printer " + objMO["DeviceID"] + " to " + Globals.PrinterName);
+                                        }
                                     }
                                 }
                             }
@@ -496,6 +514,7 @@ namespace PostInstall
                                     processStartInfo2.Arguments = args2;
                                     printerManagement2.StartInfo = processStartInfo2;
                                     printerManagement2.Start();
+                                    printerManagement2.WaitForExit();
 
                                     Thread.Sleep(3000);
                                     ManagementObjectSearcher objMOS = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_Printer WHERE Name = '" + delPrinter.Replace("\\", "\\\\").Replace("'", "\\'") + "'");
@@ -506,7 +525,10 @@ namespace PostInstall
                                     {
                                         foreach (ManagementObject objMO in objMOC)
                                         {
-                                            objMO.InvokeMethod("RenamePrinter", new Object[] { Globals.PrinterName });
+                                            if (Convert.ToUInt32(objMO.InvokeMethod("RenamePrinter", new Object[] { Globals.PrinterName })) != 0)
+                                            {
+                                                throw new Exception("Can not rename printer " + objMO["DeviceID"] + " to " + Globals.PrinterName);
+                                            }
                                         }
                                     }
                                 }
@@ -576,7 +598,19 @@ namespace PostInstall
                 // This runs synchronously on the UI thread, and the Windows Forms timer does not
                 // raise another Tick until it returns. The next tick (counter 32) is therefore the
                 // first one that sees updateDriverComplete.
-                UpdateDriver();
+                try
+                {
+                    UpdateDriver();
+                }
+                catch (Exception exp)
+                {
+                    // The USB printer devices could not be read. As after a failed send, the bar
+                    // stops and only Back or Cancel remain.
+                    timerProgress.Stop();
+                    CustomMessageBox1.ShowBox(AppLocalization.Globals.GetString("MsgBox_Message_UpdateDriverError") + " " + exp.Message,
+                        AppLocalization.Globals.GetString("General_String_Error"), AppLocalization.Globals.GetString("Dialog_Button_OK"));
+                    btnBack.Enabled = true;
+                }
             }
             else
             {
@@ -622,8 +656,8 @@ namespace PostInstall
         {
             //Extract port name
             IntPtr hDeviceRegistryKey = SetupDiOpenDevRegKey(pDevInfoSet, ref deviceInfoData, DICS_FLAG_GLOBAL, 0, DIREG_DEV, KEY_QUERY_VALUE);
-            // This exception is not caught in UpdateDriver. Its finally still destroys the device
-            // info list.
+            // This exception is not caught in UpdateDriver but in timerProgress_Tick. Its finally
+            // still destroys the device info list.
             if (hDeviceRegistryKey == IntPtr.Zero)
             {
                 throw new Exception("Failed to open a registry key for device-specific configuration information");

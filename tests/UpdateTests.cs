@@ -34,6 +34,18 @@ namespace PostInstall.Tests
             Assert.Equal("PX4 IPL\tUSB002\tFalse\tPX4\n", File.ReadAllText(Path.Combine(machine, "printers.txt")).Replace("\r", ""));
             Assert.Equal("FP", Globals.PrinterLanguage);
             Assert.Equal("<STX><ESC>.x,setlanguage DP<ETX>\r\n<STX><ESC>.x,reboot<ETX>\r\n", File.ReadAllText(Path.Combine(machine, "USB001")));
+
+            // The temp printer is not installed (an offline one left over holds its name): the old
+            // printer stays, and the error is shown.
+            string printers = "PX4 IPL\tUSB001\tFalse\tPX4\nPX4 (temp)\tUSB009\tTrue\tPX4\n";
+            machine = Machine(printers, "USB001\tUSBPRINT\\IntermecPX4iIPL\n");
+            Printer("PX4 IPL", "USB001", "IPL");
+
+            seen = Switch(new ChangeLanguage(), machine, "USB002\tUSBPRINT\\IntermecPX4iDP\n");
+
+            Assert.Contains(Text("MsgBox_Message_UpdateDriverError"), seen[0]);
+            Assert.Equal(printers, File.ReadAllText(Path.Combine(machine, "printers.txt")).Replace("\r", ""));
+            Assert.Equal("IPL", Globals.PrinterLanguage);
         }
 
         [Theory]

@@ -84,6 +84,11 @@ namespace System.Management
             {
                 throw new NotSupportedException("Not a method of this stand-in: " + methodName);
             }
+            // The spooler refuses a name that another printer holds: ERROR_PRINTER_ALREADY_EXISTS.
+            if (ReadPrinters().Any(line => string.Equals(line[0], (string)args[0], StringComparison.OrdinalIgnoreCase)))
+            {
+                return 1802u;
+            }
             string oldName = printer[0];
             printer[0] = (string)args[0];
             File.WriteAllLines(PrintersFile, ReadPrinters().Select(line => string.Join("\t", line[0] == oldName ? printer : line)));

@@ -123,9 +123,11 @@ int WriteFile(char *handle, const void *data, uint32_t size, uint32_t *written, 
     return append(handle, data, size, written);
 }
 
+/* As on Windows, closing INVALID_HANDLE_VALUE does nothing. */
 int CloseHandle(char *handle)
 {
-    free(handle);
+    if (handle != (char *)-1)
+        free(handle);
     return 1;
 }
 
