@@ -239,13 +239,12 @@ namespace PostInstall
                             break;
                         }
                         iAvailablePorts++;
-                        string pName = "";
                         string pnpID = "";
                         DeviceInfo devInfo = new DeviceInfo();
                         devInfo.portName = GetDevicePortName(hDeviceInfoSetPorts, deviceInfoData);
                         devInfo.pnpID = GetDevicePNPID(hDeviceInfoSetPorts, deviceInfoData);
 
-                        if (devInfo.portName.ToString().ToUpper().StartsWith("USB"))
+                        if (devInfo.portName.ToUpper().StartsWith("USB"))
                         {
                             if (devInfo.pnpID.Contains("Honeywell") || devInfo.pnpID.Contains("Intermec"))
                             {
@@ -268,10 +267,9 @@ namespace PostInstall
                                     // IPLPnPIDList.
                                     for (int j = 0; j < Globals.IPLPnPIDList.GetLength(0); j++)
                                     {
-                                        if (Globals.IPLPnPIDList[j].ToString() == Globals.PrinterPnPID && Globals.DPPnPIDList[j].ToString() == pnpID)
+                                        if (Globals.IPLPnPIDList[j] == Globals.PrinterPnPID && Globals.DPPnPIDList[j] == pnpID)
                                         {
-                                            pName = devInfo.portName;
-                                            arrayList.Add(pName);
+                                            arrayList.Add(devInfo.portName);
                                             break;
                                         }
                                     }
@@ -284,10 +282,9 @@ namespace PostInstall
                                         // This relies on the same pairing as the IPL case:
                                         // ESimPnPIDList[j] must correspond to DPPnPIDList[j], and
                                         // DPPnPIDList must be at least as long.
-                                        if (Globals.ESimPnPIDList[j].ToString() == Globals.PrinterPnPID && Globals.DPPnPIDList[j].ToString() == pnpID)
+                                        if (Globals.ESimPnPIDList[j] == Globals.PrinterPnPID && Globals.DPPnPIDList[j] == pnpID)
                                         {
-                                            pName = devInfo.portName;
-                                            arrayList.Add(pName);
+                                            arrayList.Add(devInfo.portName);
                                             break;
                                         }
                                     }
@@ -583,8 +580,7 @@ namespace PostInstall
 
                 // Runs on the first tick, 3 s after Load. On failure the bar stays at 2, the timer
                 // stops and only Back or Cancel remain.
-                bool retValue = ChangePrinterLanguage();
-                if (!retValue)
+                if (!ChangePrinterLanguage())
                 {
                     timerProgress.Stop();
                     btnBack.Enabled = true;
@@ -683,9 +679,7 @@ namespace PostInstall
             {
                 RegCloseKey(hDeviceRegistryKey);
             }
-            string sPortName = ptrBuf.ToString();
-
-            return sPortName;
+            return ptrBuf.ToString();
         }
 
         private static string GetDevicePNPID(IntPtr hDeviceInfoSet, SP_DEVINFO_DATA deviceInfoData)
@@ -697,13 +691,11 @@ namespace PostInstall
             // HardwareID is a multi-string, but the StringBuilder is marshalled back only up to
             // the first null. Only the first hardware ID is compared. The size is in bytes, so 256
             // holds at most 128 UTF-16 characters.
-            bool b = SetupDiGetDeviceRegistryProperty(hDeviceInfoSet, ref deviceInfoData, SPDRP_HARDWAREID, out PropertyRegDataType, sbPnPId, sbPnPIdSize, out sbPnPIdSize);
-            if (!b)
+            if (!SetupDiGetDeviceRegistryProperty(hDeviceInfoSet, ref deviceInfoData, SPDRP_HARDWAREID, out PropertyRegDataType, sbPnPId, sbPnPIdSize, out sbPnPIdSize))
             {
                 throw new Exception("Can not read registry value PNPID/HardwareID for device " + deviceInfoData.ClassGuid);
             }
-            string printerPnPID = sbPnPId.ToString();
-            return printerPnPID;
+            return sbPnPId.ToString();
         }
 
         /// <summary>
