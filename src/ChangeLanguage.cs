@@ -206,7 +206,7 @@ namespace PostInstall
             #region Detect USBPRINT port regardless of IPL/ESim/DP
             if (Globals.PrinterPort.ToUpper().StartsWith("USB"))
             {
-                ArrayList arrayList = new ArrayList();
+                ArrayList partnerPortList = new ArrayList();
 
                 // Only USBPRINT devices that are present now are listed. A printer still
                 // restarting and not yet re-enumerated is not included.
@@ -269,7 +269,7 @@ namespace PostInstall
                                     {
                                         if (Globals.IPLPnPIDList[j] == Globals.PrinterPnPID && Globals.DPPnPIDList[j] == pnpID)
                                         {
-                                            arrayList.Add(devInfo.portName);
+                                            partnerPortList.Add(devInfo.portName);
                                             break;
                                         }
                                     }
@@ -284,7 +284,7 @@ namespace PostInstall
                                         // DPPnPIDList must be at least as long.
                                         if (Globals.ESimPnPIDList[j] == Globals.PrinterPnPID && Globals.DPPnPIDList[j] == pnpID)
                                         {
-                                            arrayList.Add(devInfo.portName);
+                                            partnerPortList.Add(devInfo.portName);
                                             break;
                                         }
                                     }
@@ -300,14 +300,14 @@ namespace PostInstall
                 }
                 #endregion
 
-                if (arrayList.Count > 0)
+                if (partnerPortList.Count > 0)
                 {
                     #region Check for any temp/copy printer
                     bool isTemp = false;
                     ArrayList copyList = new ArrayList();
                     string tempPort = "";
 
-                    for (int i = 0; i < arrayList.Count; i++)
+                    for (int i = 0; i < partnerPortList.Count; i++)
                     {   
                         bool isFoundInstalledPrinter = false;
                         ManagementObjectSearcher moSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_Printer");
@@ -321,7 +321,7 @@ namespace PostInstall
                             // WorkOffLine is a Boolean, so its string form is "False" when the
                             // printer is online. All four conditions must hold, and only the first
                             // matching printer per port is recorded.
-                            if (strPort.StartsWith("USB") && strIsOnlineStatus == "False" && strDeviceID.Contains(Globals.PrinterModel) && arrayList[i].ToString() == strPort)
+                            if (strPort.StartsWith("USB") && strIsOnlineStatus == "False" && strDeviceID.Contains(Globals.PrinterModel) && partnerPortList[i].ToString() == strPort)
                             {
                                 isFoundInstalledPrinter = true;
                                 copyList.Add(strDeviceID);
@@ -333,7 +333,7 @@ namespace PostInstall
                         if (!isFoundInstalledPrinter)
                         {
                             isTemp = true;
-                            tempPort = arrayList[i].ToString();
+                            tempPort = partnerPortList[i].ToString();
                             break;
                         }
                     }
@@ -364,15 +364,15 @@ namespace PostInstall
                             // second apart. That is about 10 s in all.
                             for (int i = 0; i < 5; i++)
                             {
-                                ManagementObjectSearcher moSearcher3 = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_Printer");
+                                ManagementObjectSearcher moSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_Printer");
 
-                                foreach (ManagementObject mo in moSearcher3.Get())
+                                foreach (ManagementObject mo in moSearcher.Get())
                                 {
-                                    String strDeviceID2 = mo["DeviceID"].ToString();
-                                    String strPort2 = mo["PortName"].ToString();
-                                    String strIsOnlineStatus2 = mo["WorkOffLine"].ToString();
+                                    String strDeviceID = mo["DeviceID"].ToString();
+                                    String strPort = mo["PortName"].ToString();
+                                    String strIsOnlineStatus = mo["WorkOffLine"].ToString();
 
-                                    if (strPort2 == tempPort && strIsOnlineStatus2 == "False" && strDeviceID2 == newPrinter)
+                                    if (strPort == tempPort && strIsOnlineStatus == "False" && strDeviceID == newPrinter)
                                     {
                                         isFound = true;
                                         break;
@@ -468,11 +468,11 @@ namespace PostInstall
                             else if (copyList.Count > 1)
                             {
                                 //Look for suffix "()" and find the highest number
-                                string delPrinter = "";
+                                string highestCopy = "";
                                 // Only copies whose names contain "Copy" are compared, and a
                                 // strictly higher number wins. On a tie, the first one found is
                                 // kept.
-                                int keepOldestNumberCount = 0;
+                                int highestCopyNumber = 0;
 
                                 for (int i = 0; i < copyList.Count; i++)
                                 {
@@ -487,17 +487,17 @@ namespace PostInstall
                                         // FormatException, and a number over 32767 throws
                                         // OverflowException; the catch below reports both.
                                         digitNumber = Convert.ToInt16(copyList[i].ToString().Substring(0, copyList[i].ToString().Length - 1).Substring(j + 6));
-                                        if (digitNumber > keepOldestNumberCount)
+                                        if (digitNumber > highestCopyNumber)
                                         {
-                                            keepOldestNumberCount = digitNumber;
-                                            delPrinter = copyList[i].ToString();
+                                            highestCopyNumber = digitNumber;
+                                            highestCopy = copyList[i].ToString();
                                         }
                                     }
                                 }
 
                                 // If no copy name yields a number above zero, nothing is removed
                                 // or renamed, but the language is still set to "FP" below.
-                                if (delPrinter != "")
+                                if (highestCopy != "")
                                 {
                                     Directory.SetCurrentDirectory(Application.StartupPath);
                                     // Only the highest-numbered copy is renamed to
@@ -514,7 +514,7 @@ namespace PostInstall
                                     printerManagement2.WaitForExit();
 
                                     Thread.Sleep(3000);
-                                    ManagementObjectSearcher objMOS = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_Printer WHERE Name = '" + delPrinter.Replace("\\", "\\\\").Replace("'", "\\'") + "'");
+                                    ManagementObjectSearcher objMOS = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_Printer WHERE Name = '" + highestCopy.Replace("\\", "\\\\").Replace("'", "\\'") + "'");
 
                                     ManagementObjectCollection objMOC = objMOS.Get();
 
@@ -659,7 +659,7 @@ namespace PostInstall
                 throw new Exception("Failed to open a registry key for device-specific configuration information");
             }
 
-            var ptrBuf = new System.Text.StringBuilder(256);
+            var sbPortName = new System.Text.StringBuilder(256);
 
             try
             {
@@ -668,8 +668,8 @@ namespace PostInstall
                 // lpcbData is a byte count. Passing the capacity of 256 leaves room for 128 UTF-16
                 // characters including the terminator. A longer PortName makes RegQueryValueEx
                 // return non-zero, and the exception below is thrown.
-                uint ptrBufSize = (uint)ptrBuf.Capacity;
-                int result = RegQueryValueEx(hDeviceRegistryKey, "PortName", 0, out lpRegKeyType, ptrBuf, ref ptrBufSize);
+                uint sbPortNameSize = (uint)sbPortName.Capacity;
+                int result = RegQueryValueEx(hDeviceRegistryKey, "PortName", 0, out lpRegKeyType, sbPortName, ref sbPortNameSize);
                 if (result != 0)
                 {
                     throw new Exception("Can not read registry value PortName for device " + deviceInfoData.ClassGuid);
@@ -679,7 +679,7 @@ namespace PostInstall
             {
                 RegCloseKey(hDeviceRegistryKey);
             }
-            return ptrBuf.ToString();
+            return sbPortName.ToString();
         }
 
         private static string GetDevicePNPID(IntPtr hDeviceInfoSet, SP_DEVINFO_DATA deviceInfoData)
